@@ -147,6 +147,11 @@ namespace BlogSmart
 				bsConfig.strPassword = "PASSWORD";
 				bsConfig.strURL = "http://192.168.0.100:8080/wordpress/xmlrpc.php";
 			}
+			// The account's address from App.config, where it holds one.
+			if (System.Configuration.ConfigurationManager.AppSettings[cboBlogAccounts.Text] != null)
+			{
+				bsConfig.strURL = System.Configuration.ConfigurationManager.AppSettings[cboBlogAccounts.Text];
+			}
 
 			// Open blog manager form.
 			Form frmBlogManager = new frmBlog_Manage();
