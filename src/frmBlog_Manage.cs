@@ -132,21 +132,25 @@ namespace BlogSmart
 			catch (CookComputing.XmlRpc.XmlRpcFaultException xmlRpcFaultException )
 			{
 				MessageBox.Show("Error occured [FaultCode=" + xmlRpcFaultException.FaultCode + " FaultString=" + xmlRpcFaultException.FaultString );
+				return;
 			} 
 			catch (CookComputing.XmlRpc.XmlRpcIllFormedXmlException )
 			{
 				MessageBox.Show("While trying to execute GetUserBlogs() the server did not return a valid XML response.","blogSmart");
-				Application.Exit();
+				this.BeginInvoke(new MethodInvoker(Application.Exit));
+				return;
 			} 
 			catch (System.UriFormatException)
 			{
 				MessageBox.Show("It would seem that your URL format is invalid!","blogSmart");
-				Application.Exit();
+				this.BeginInvoke(new MethodInvoker(Application.Exit));
+				return;
 			}
 			catch (System.Net.WebException)
 			{
 				MessageBox.Show("Unable to connect to " + B.Url + " . \nPlease check your connection and try again.","blogSmart");
-				Application.Exit();
+				this.BeginInvoke(new MethodInvoker(Application.Exit));
+				return;
 			}
 
 			// 2) Blog Posts
