@@ -23,10 +23,18 @@ namespace BlogSmart
 		private System.Windows.Forms.MenuItem menuItem2;
 		private System.Windows.Forms.MenuItem menuItem3;
 		private System.Windows.Forms.Label label1;
+		private string strPostID;
 
 		public frmBlogDetail()
 		{
 			InitializeComponent();
+		}
+
+		public frmBlogDetail(string strPostID, string strTitle) : this()
+		{
+			// Edit Post
+			this.strPostID = strPostID;
+			txtBlogTitle.Text = strTitle;
 		}
 
 		protected override void Dispose( bool disposing )
@@ -102,8 +110,8 @@ namespace BlogSmart
 		{
 			// Create BloAPI Object
 			BloggerAPI B = new BloggerAPI();
-			B.Url = "http://203.0.113.10/~blogowner/wordpress/xmlrpc.php";
-			CategoryListing[] CLS = B.GetCategoryList("", "admin", "PASSWORD" );
+			B.Url = frmMain.bsConfig.strURL;
+			CategoryListing[] CLS = B.GetCategoryList("", frmMain.bsConfig.strUserID, frmMain.bsConfig.strPassword );
 			foreach(CategoryListing CL in CLS)
 			{
 				cboBlogCategory.Items.Add(CL.categoryName);
@@ -120,9 +128,22 @@ namespace BlogSmart
 		{
 			// Write Post
 			BloggerAPI B = new BloggerAPI();
-			B.Url = "http://203.0.113.10/~blogowner/wordpress/xmlrpc.php";
+			B.Url = frmMain.bsConfig.strURL;
 
-			string strBlogID = B.NewPost("", "1", "admin", "PASSWORD", "<title>" + txtBlogTitle.Text + "</title>" + txtBlogContent.Text, true );
+			string strBlogID = strPostID;
+			if (strPostID != null)
+			{
+				// Edit Post
+				BlogData BD = new BlogData();
+				BD.title = txtBlogTitle.Text;
+				BD.description = txtBlogContent.Text;
+				BD.categories = new string[] { cboBlogCategory.Text };
+				B.EditPost(strPostID, frmMain.bsConfig.strUserID, frmMain.bsConfig.strPassword, BD, true);
+			}
+			else
+			{
+				strBlogID = B.NewPost("", "1", frmMain.bsConfig.strUserID, frmMain.bsConfig.strPassword, "<title>" + txtBlogTitle.Text + "</title>" + txtBlogContent.Text, true );
+			}
 			MessageBox.Show("You post was successfully upload under reference number " + strBlogID );			
 			this.Close();
 		}

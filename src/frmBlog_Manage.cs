@@ -60,6 +60,7 @@ namespace BlogSmart
 			this.menuItem3.Text = "Delete Post";
 			this.menuItem3.Click += new System.EventHandler(this.menuItem3_Click);
 			this.menuItem4.Text = "Edit Post";
+			this.menuItem4.Click += new System.EventHandler(this.menuItem4_Click);
 			this.menuItem5.Text = "Exit";
 			this.menuItem5.Click += new System.EventHandler(this.menuItem5_Click);
 			this.tvBlogEntries.ImageIndex = -1;
@@ -122,7 +123,7 @@ namespace BlogSmart
 			// 1) Blog List
 			try
 			{
-				UserBlog[] UB = B.GetUsersBlogs( "", "admin", "PASSWORD" );
+				UserBlog[] UB = B.GetUsersBlogs( "", frmMain.bsConfig.strUserID, frmMain.bsConfig.strPassword );
 				foreach(UserBlog ub in UB )
 				{
 					TreeNode NewBlog = new TreeNode(ub.blogid + " - " + ub.blogName);
@@ -132,6 +133,7 @@ namespace BlogSmart
 			catch (CookComputing.XmlRpc.XmlRpcFaultException xmlRpcFaultException )
 			{
 				MessageBox.Show("Error occured [FaultCode=" + xmlRpcFaultException.FaultCode + " FaultString=" + xmlRpcFaultException.FaultString );
+				Cursor.Current = System.Windows.Forms.Cursors.Default;
 				return;
 			} 
 			catch (CookComputing.XmlRpc.XmlRpcIllFormedXmlException )
@@ -159,7 +161,7 @@ namespace BlogSmart
 			{
 			try
 			{
-				RecentPostTitles[] pt = B.GetRecentPostTitles("", "admin", "PASSWORD", 5 );
+				RecentPostTitles[] pt = B.GetRecentPostTitles("", frmMain.bsConfig.strUserID, frmMain.bsConfig.strPassword, 5 );
 				foreach(RecentPostTitles r in pt )
 				{
 					tvBlogEntries.Nodes[0].Nodes.Add( r.postid + " : " + r.title );
@@ -204,12 +206,29 @@ namespace BlogSmart
 		private void menuItem3_Click(object sender, System.EventArgs e)
 		{
 			// Delete
-			if (tvBlogEntries.SelectedNode != null)
+			if (tvBlogEntries.SelectedNode != null && tvBlogEntries.SelectedNode.Parent != null)
 			{
-				MessageBox.Show(tvBlogEntries.SelectedNode.Text);
+				if (MessageBox.Show(tvBlogEntries.SelectedNode.Text, "Delete Post", MessageBoxButtons.YesNo) == DialogResult.Yes)
+				{
+					BloggerAPI B = new BloggerAPI();
+					B.Url = frmMain.bsConfig.strURL;
+					B.DeletePost("", tvBlogEntries.SelectedNode.Text.Split(' ')[0], frmMain.bsConfig.strUserID, frmMain.bsConfig.strPassword, true);
+					tvBlogEntries.SelectedNode.Remove();
+				}
 			}
 
 
+		}
+
+		private void menuItem4_Click(object sender, System.EventArgs e)
+		{
+			// Edit
+			if (tvBlogEntries.SelectedNode != null && tvBlogEntries.SelectedNode.Parent != null)
+			{
+				string strEntry = tvBlogEntries.SelectedNode.Text;
+				Form frmEditBlog = new frmBlogDetail(strEntry.Split(' ')[0], strEntry.Substring(strEntry.IndexOf(" : ") + 3));
+				frmEditBlog.Show();
+			}
 		}
 	}
 }

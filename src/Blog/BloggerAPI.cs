@@ -71,6 +71,12 @@ namespace BlogSmart.Blog
 		{
 			return ( RecentPost[] ) this.Invoke("GetRecentPosts", new object[] { appkey, blogid, username, password, numberOfPosts } );
 		}
+
+		[ XmlRpcMethod("blogger.deletePost") ]
+		public bool DeletePost( String appkey, String postid, String username, String password, bool publish )
+		{
+			return ( bool ) this.Invoke("DeletePost", new object[] { appkey, postid, username, password, publish } );
+		}
 		
 	}
 
