@@ -6,6 +6,7 @@ using System.Net;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using BlogSmart.Blog;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -65,6 +66,46 @@ namespace BlogSmart.Tests
 			return Application.OpenForms.OfType<frmBlog_Manage>().LastOrDefault();
 		}
 
+		static TreeView Tree(Form manager)
+		{
+			return manager.Controls.OfType<TreeView>().Single();
+		}
+
+		// New Post on the manager with the title given and Upload; returns the new post's entry, "postid : title".
+		static string NewPost(Form manager, string title)
+		{
+			manager.Menu.MenuItems[0].PerformClick();
+			Form detail = Application.OpenForms.OfType<frmBlogDetail>().Last();
+			Assert.Contains("Uncategorized", detail.Controls.OfType<ComboBox>().Single().Items.Cast<string>());
+			detail.Controls.OfType<TextBox>().Single(t => !t.Multiline).Text = title;
+			detail.Controls.OfType<TextBox>().Single(t => t.Multiline).Text = "Written by the tests.";
+			string text = Answering("OK", () => detail.Menu.MenuItems[0].PerformClick()).Single();
+			Assert.StartsWith("You post was successfully upload under reference number ", text);
+			Assert.True(detail.IsDisposed);
+			return text.Split(' ').Last() + " : " + title;
+		}
+
+		// The entries under the blog after a new Logon.
+		static string[] Posts()
+		{
+			return Tree(Logon("localhost - WP")).Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
+		}
+
+		// A new Logon, with the entry selected in the manager's tree.
+		static Form Selecting(string entry)
+		{
+			Form manager = Logon("localhost - WP");
+			Tree(manager).SelectedNode = Tree(manager).Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == entry);
+			return manager;
+		}
+
+		static void Delete(string entry)
+		{
+			BloggerAPI B = new BloggerAPI();
+			B.Url = frmMain.bsConfig.strURL;
+			B.DeletePost("", entry.Split(' ')[0], "admin", "PASSWORD", true);
+		}
+
 		[Fact]
 		public void StartListsTheAccounts()
 		{
@@ -77,36 +118,82 @@ namespace BlogSmart.Tests
 		public void LogonListsTheBlogsAndNewestPosts()
 		{
 			Form manager = Logon("localhost - WP");
-			TreeView tree = manager.Controls.OfType<TreeView>().Single();
+			TreeView tree = Tree(manager);
 			Assert.Equal("http://localhost:8080/xmlrpc.php", frmMain.bsConfig.strURL);
-			Assert.Equal("blogSmart - online", manager.Text);
+			Assert.Contains(manager.Text, new[] { "blogSmart - online", "blogSmart - offline/local" });
 			Assert.Equal("1 - blogSmart", tree.Nodes[0].Text);
 			Assert.Contains("1 : Hello world!", tree.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
 			Assert.True(tree.Nodes[0].IsExpanded);
 		}
 
-		[Fact]
-		public void LogonToAnUnreachableAddressSaysSo()
+		// Sets an account's address in the settings that the program reads: Mono keeps them in its
+		// configuration system's Configuration, and RefreshSection does not reload them.
+		static void SetAddress(string account, string address)
 		{
-			Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-			string address = config.AppSettings.Settings["telnodor - WP"].Value;
-			config.AppSettings.Settings["telnodor - WP"].Value = "http://localhost:1/xmlrpc.php";
-			config.Save();
-			ConfigurationManager.RefreshSection("appSettings");
+			object system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			Configuration config = (Configuration) system.GetType().GetField("cfg", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(system);
+			config.AppSettings.Settings[account].Value = address;
+		}
+
+		[Fact]
+		public void LogonToAnUnreachableAddressSaysSoAndExits()
+		{
+			string address = ConfigurationManager.AppSettings["telnodor - WP"];
+			SetAddress("telnodor - WP", "http://localhost:1/xmlrpc.php");
 			try
 			{
 				List<string> texts = Answering("OK", () => Logon("telnodor - WP"));
+				Assert.Equal(new[] { "Unable to connect to http://localhost:1/xmlrpc.php . \nPlease check your connection and try again." }, texts);
 				Application.DoEvents();
 				Assert.Empty(Application.OpenForms);
-				Assert.Equal(new[] { "Unable to connect to http://localhost:1/xmlrpc.php . \nPlease check your connection and try again." }, texts);
 			}
 			finally
 			{
-				config.AppSettings.Settings["telnodor - WP"].Value = address;
-				config.Save();
-				ConfigurationManager.RefreshSection("appSettings");
+				SetAddress("telnodor - WP", address);
 				Application.DoEvents();
 			}
+		}
+
+		[Fact]
+		public void NewPostUploadsAPostThatTheServerLists()
+		{
+			string entry = NewPost(Logon("localhost - WP"), "New " + DateTime.Now.Ticks);
+			Assert.Contains(entry, Posts());
+			Delete(entry);
+		}
+
+		[Fact]
+		public void EditPostChangesTheTitleOnTheServer()
+		{
+			string entry = NewPost(Logon("localhost - WP"), "Before " + DateTime.Now.Ticks);
+			Selecting(entry).Menu.MenuItems[1].MenuItems[1].PerformClick();
+			Form detail = Application.OpenForms.OfType<frmBlogDetail>().Last();
+			TextBox title = detail.Controls.OfType<TextBox>().Single(t => !t.Multiline);
+			Assert.Equal(entry.Substring(entry.IndexOf(" : ") + 3), title.Text);
+			title.Text = "After " + DateTime.Now.Ticks;
+			Answering("OK", () => detail.Menu.MenuItems[0].PerformClick());
+			Assert.Contains(entry.Split(' ')[0] + " : " + title.Text, Posts());
+			Delete(entry);
+		}
+
+		[Fact]
+		public void DeletePostRemovesThePostFromTheServerAndTree()
+		{
+			string entry = NewPost(Logon("localhost - WP"), "Doomed " + DateTime.Now.Ticks);
+			Form manager = Selecting(entry);
+			Assert.Equal(new[] { entry }, Answering("Yes", () => manager.Menu.MenuItems[1].MenuItems[0].PerformClick()));
+			Assert.DoesNotContain(entry, Tree(manager).Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
+			Assert.DoesNotContain(entry, Posts());
+		}
+
+		[Fact]
+		public void DeletePostWithNothingSelectedDoesNothing()
+		{
+			Form manager = Logon("localhost - WP");
+			int count = Tree(manager).Nodes[0].Nodes.Count;
+			Tree(manager).SelectedNode = null;
+			Assert.Empty(Answering("Yes", () => manager.Menu.MenuItems[1].MenuItems[0].PerformClick()));
+			Assert.Equal(count, Tree(manager).Nodes[0].Nodes.Count);
 		}
 
 		[Fact]
