@@ -148,9 +148,10 @@ namespace BlogSmart
 				bsConfig.strURL = "http://192.168.0.100:8080/wordpress/xmlrpc.php";
 			}
 			// The account's address from App.config, where it holds one.
-			if (System.Configuration.ConfigurationManager.AppSettings[cboBlogAccounts.Text] != null)
+			string strSetting = System.Configuration.ConfigurationManager.AppSettings[cboBlogAccounts.Text];
+			if (strSetting != null)
 			{
-				bsConfig.strURL = System.Configuration.ConfigurationManager.AppSettings[cboBlogAccounts.Text];
+				bsConfig.strURL = strSetting;
 			}
 
 			// Open blog manager form.

@@ -159,10 +159,11 @@ namespace CookComputing.XmlRpc
 				xml.Append("<struct>");
 				foreach (FieldInfo field in o.GetType().GetFields())
 				{
-					if (field.GetValue(o) != null)
+					object member = field.GetValue(o);
+					if (member != null)
 					{
 						xml.Append("<member><name>" + field.Name + "</name>");
-						WriteValue(xml, field.GetValue(o));
+						WriteValue(xml, member);
 						xml.Append("</member>");
 					}
 				}
