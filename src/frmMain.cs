@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using System.IO;
 using System.Net;
 using System.Text;
+using System.Configuration;
 
 
 namespace BlogSmart
@@ -96,7 +97,7 @@ namespace BlogSmart
 		public void blogger_getUserInfo( string hostname, string username, string password )
 		{
 			// Encode the string
-			ASCIIEncoding encoder = new ASCIIEncoding();//WordPress supports one encoding i.e. ASCII
+			UTF8Encoding encoder = new UTF8Encoding();//XML that declares no encoding is UTF-8
 			string postData ="<?xml version='1.0'?> <methodCall>" 
 				+ " <methodName>blogger.getUserInfo</methodName> " 
 				+ " <params> " 
@@ -111,12 +112,14 @@ namespace BlogSmart
 			myRequest.Method="POST";
 			myRequest.ContentType="text/xml";
 			myRequest.ContentLength = data.Length;
-			Stream newStream=myRequest.GetRequestStream();
-			// Send the data.
-			newStream.Write(data,0,data.Length);
-			newStream.Close();
+			using (Stream newStream=myRequest.GetRequestStream())
+			{
+				// Send the data.
+				newStream.Write(data,0,data.Length);
+			}
 
 			HttpWebResponse webResponse = (HttpWebResponse)myRequest.GetResponse(); // Throw's web exception.
+			webResponse.Close();
 							
 		} // End of blogger_getUserInfo
 
@@ -137,14 +140,14 @@ namespace BlogSmart
 			// Account Chosen
 			if (cboBlogAccounts.Text == "telnodor - WP")
 			{
-				bsConfig.strUserID = "admin";
-				bsConfig.strPassword = "PASSWORD";
+				bsConfig.strUserID = ConfigurationManager.AppSettings["telnodor - WP user"];
+				bsConfig.strPassword = ConfigurationManager.AppSettings["telnodor - WP password"];
 				bsConfig.strURL = "http://203.0.113.10/~blogowner/wordpress/xmlrpc.php";
 			}
 			if (cboBlogAccounts.Text == "localhost - WP")
 			{
-				bsConfig.strUserID = "admin";
-				bsConfig.strPassword = "PASSWORD";
+				bsConfig.strUserID = ConfigurationManager.AppSettings["localhost - WP user"];
+				bsConfig.strPassword = ConfigurationManager.AppSettings["localhost - WP password"];
 				bsConfig.strURL = "http://192.168.0.100:8080/wordpress/xmlrpc.php";
 			}
 			// The account's address from App.config, where it holds one.
