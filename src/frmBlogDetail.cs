@@ -111,10 +111,21 @@ namespace BlogSmart
 			// Create BloAPI Object
 			BloggerAPI B = new BloggerAPI();
 			B.Url = frmMain.bsConfig.strURL;
-			CategoryListing[] CLS = B.GetCategoryList("", frmMain.bsConfig.strUserID, frmMain.bsConfig.strPassword );
-			foreach(CategoryListing CL in CLS)
+			try
 			{
-				cboBlogCategory.Items.Add(CL.categoryName);
+				CategoryListing[] CLS = B.GetCategoryList("", frmMain.bsConfig.strUserID, frmMain.bsConfig.strPassword );
+				foreach(CategoryListing CL in CLS)
+				{
+					cboBlogCategory.Items.Add(CL.categoryName);
+				}
+			}
+			catch (XmlRpcFaultException xmlRpcFaultException )
+			{
+				MessageBox.Show("Error occured [FaultCode=" + xmlRpcFaultException.FaultCode + " FaultString=" + xmlRpcFaultException.FaultString );
+			}
+			catch (System.Net.WebException)
+			{
+				MessageBox.Show("Unable to connect to " + B.Url + " . \nPlease check your connection and try again.","blogSmart");
 			}
 			if (cboBlogCategory.Items.Count > 1)
 			{
@@ -131,18 +142,31 @@ namespace BlogSmart
 			B.Url = frmMain.bsConfig.strURL;
 
 			string strBlogID = strPostID;
-			if (strPostID != null)
+			try
 			{
-				// Edit Post
-				BlogData BD = new BlogData();
-				BD.title = txtBlogTitle.Text;
-				BD.description = txtBlogContent.Text;
-				BD.categories = new string[] { cboBlogCategory.Text };
-				B.EditPost(strPostID, frmMain.bsConfig.strUserID, frmMain.bsConfig.strPassword, BD, true);
+				if (strPostID != null)
+				{
+					// Edit Post
+					BlogData BD = new BlogData();
+					BD.title = txtBlogTitle.Text;
+					BD.description = txtBlogContent.Text;
+					BD.categories = new string[] { cboBlogCategory.Text };
+					B.EditPost(strPostID, frmMain.bsConfig.strUserID, frmMain.bsConfig.strPassword, BD, true);
+				}
+				else
+				{
+					strBlogID = B.NewPost("", "1", frmMain.bsConfig.strUserID, frmMain.bsConfig.strPassword, "<title>" + txtBlogTitle.Text + "</title>" + txtBlogContent.Text, true );
+				}
 			}
-			else
+			catch (XmlRpcFaultException xmlRpcFaultException )
 			{
-				strBlogID = B.NewPost("", "1", frmMain.bsConfig.strUserID, frmMain.bsConfig.strPassword, "<title>" + txtBlogTitle.Text + "</title>" + txtBlogContent.Text, true );
+				MessageBox.Show("Error occured [FaultCode=" + xmlRpcFaultException.FaultCode + " FaultString=" + xmlRpcFaultException.FaultString );
+				return;
+			}
+			catch (System.Net.WebException)
+			{
+				MessageBox.Show("Unable to connect to " + B.Url + " . \nPlease check your connection and try again.","blogSmart");
+				return;
 			}
 			MessageBox.Show("You post was successfully upload under reference number " + strBlogID );			
 			this.Close();

@@ -154,6 +154,13 @@ namespace BlogSmart
 				this.BeginInvoke(new MethodInvoker(Application.Exit));
 				return;
 			}
+			catch (CookComputing.XmlRpc.XmlRpcServerException cXRSE )
+			{
+				MessageBox.Show("While trying to execute GetUserBlogs()...");
+				MessageBox.Show(cXRSE.Message);
+				this.BeginInvoke(new MethodInvoker(Application.Exit));
+				return;
+			}
 
 			// 2) Blog Posts
 			lblStatus.Text = "Retriving posts...";
@@ -164,11 +171,18 @@ namespace BlogSmart
 				RecentPostTitles[] pt = B.GetRecentPostTitles("", frmMain.bsConfig.strUserID, frmMain.bsConfig.strPassword, 5 );
 				foreach(RecentPostTitles r in pt )
 				{
-					tvBlogEntries.Nodes[0].Nodes.Add( r.postid + " : " + r.title );
+					if (tvBlogEntries.Nodes.Count > 0)
+					{
+						tvBlogEntries.Nodes[0].Nodes.Add( r.postid + " : " + r.title );
+					}
 				}
 
 				tvBlogEntries.ExpandAll();
 			}
+			catch (CookComputing.XmlRpc.XmlRpcFaultException xmlRpcFaultException )
+			{
+				MessageBox.Show("Error occured [FaultCode=" + xmlRpcFaultException.FaultCode + " FaultString=" + xmlRpcFaultException.FaultString );
+			} 
 			catch (CookComputing.XmlRpc.XmlRpcIllFormedXmlException )
 			{
 				MessageBox.Show("While trying to execute GetRecentPostTitles() the server did not return a valid XML response.","blogSmart");
@@ -178,7 +192,10 @@ namespace BlogSmart
 			{
 				MessageBox.Show("While trying to execute GetRecentPostTitles()...");
 				MessageBox.Show(cXRSE.Message);
-				MessageBox.Show(cXRSE.InnerException.ToString());
+				if (cXRSE.InnerException != null)
+				{
+					MessageBox.Show(cXRSE.InnerException.ToString());
+				}
 				Application.Exit();
 			}
 
@@ -212,8 +229,19 @@ namespace BlogSmart
 				{
 					BloggerAPI B = new BloggerAPI();
 					B.Url = frmMain.bsConfig.strURL;
-					B.DeletePost("", tvBlogEntries.SelectedNode.Text.Split(' ')[0], frmMain.bsConfig.strUserID, frmMain.bsConfig.strPassword, true);
-					tvBlogEntries.SelectedNode.Remove();
+					try
+					{
+						B.DeletePost("", tvBlogEntries.SelectedNode.Text.Split(' ')[0], frmMain.bsConfig.strUserID, frmMain.bsConfig.strPassword, true);
+						tvBlogEntries.SelectedNode.Remove();
+					}
+					catch (CookComputing.XmlRpc.XmlRpcFaultException xmlRpcFaultException )
+					{
+						MessageBox.Show("Error occured [FaultCode=" + xmlRpcFaultException.FaultCode + " FaultString=" + xmlRpcFaultException.FaultString );
+					}
+					catch (System.Net.WebException)
+					{
+						MessageBox.Show("Unable to connect to " + B.Url + " . \nPlease check your connection and try again.","blogSmart");
+					}
 				}
 			}
 

@@ -30,7 +30,7 @@ namespace BlogSmart.Tests
 			}
 		}
 
-		// Runs act, answering each message box that it shows with the button named, and returns their texts.
+		// Runs act, answering each message box that it shows with the button named (OK where it has no such button), and returns their texts.
 		static List<string> Answering(string button, Action act)
 		{
 			List<string> texts = new List<string>();
@@ -41,7 +41,7 @@ namespace BlogSmart.Tests
 				foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
 				{
 					texts.Add((string) box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
-					box.Controls.OfType<Button>().First(b => b.Text.Contains(button)).PerformClick();
+					box.Controls.OfType<Button>().OrderBy(b => !b.Text.Contains(button)).First().PerformClick();
 				}
 			};
 			timer.Start();
@@ -126,31 +126,78 @@ namespace BlogSmart.Tests
 			Assert.True(tree.Nodes[0].IsExpanded);
 		}
 
-		// Sets an account's address in the settings that the program reads: Mono keeps them in its
-		// configuration system's Configuration, and RefreshSection does not reload them.
-		static void SetAddress(string account, string address)
+		// Sets a setting that the program reads: Mono keeps them in its configuration system's
+		// Configuration, and RefreshSection does not reload them.
+		static void SetSetting(string key, string value)
 		{
 			object system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 			Configuration config = (Configuration) system.GetType().GetField("cfg", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(system);
-			config.AppSettings.Settings[account].Value = address;
+			config.AppSettings.Settings[key].Value = value;
 		}
 
-		[Fact]
-		public void LogonToAnUnreachableAddressSaysSoAndExits()
+		[Theory]
+		[InlineData("http://localhost:1/xmlrpc.php", "Unable to connect to http://localhost:1/xmlrpc.php . \nPlease check your connection and try again.")]
+		[InlineData("http://localhost:8080/wordpress/xmlrpc.php", "While trying to execute GetUserBlogs()...|Not Found")]
+		public void LogonToAnAddressWithNoBlogServerSaysSoAndExits(string address, string texts)
 		{
-			string address = ConfigurationManager.AppSettings["telnodor - WP"];
-			SetAddress("telnodor - WP", "http://localhost:1/xmlrpc.php");
+			string setting = ConfigurationManager.AppSettings["telnodor - WP"];
+			SetSetting("telnodor - WP", address);
 			try
 			{
-				List<string> texts = Answering("OK", () => Logon("telnodor - WP"));
-				Assert.Equal(new[] { "Unable to connect to http://localhost:1/xmlrpc.php . \nPlease check your connection and try again." }, texts);
+				Assert.Equal(texts.Split('|'), Answering("OK", () => Logon("telnodor - WP")));
 				Application.DoEvents();
 				Assert.Empty(Application.OpenForms);
 			}
 			finally
 			{
-				SetAddress("telnodor - WP", address);
+				SetSetting("telnodor - WP", setting);
 				Application.DoEvents();
+			}
+		}
+
+		// The user and password are the account's settings; the server's fault is shown and the manager stays open.
+		[Fact]
+		public void LogonWithAWrongPasswordShowsTheFault()
+		{
+			SetSetting("telnodor - WP password", "wrong");
+			try
+			{
+				Form manager = null;
+				Assert.Equal(new[] { Fault403 }, Answering("OK", () => manager = Logon("telnodor - WP")));
+				Assert.False(manager.IsDisposed);
+				Assert.Empty(Tree(manager).Nodes);
+			}
+			finally
+			{
+				SetSetting("telnodor - WP password", "PASSWORD");
+			}
+		}
+
+		const string Fault403 = "Error occured [FaultCode=403 FaultString=Incorrect username or password.";
+
+		// A blog with no posts answers a fault to mt.getRecentPostTitles; the manager shows it and lists the blog.
+		[Fact]
+		public void LogonToABlogWithNoPostsShowsTheFaultAndTheBlog()
+		{
+			string[] entries = Posts();
+			foreach (string entry in entries)
+			{
+				Delete(entry);
+			}
+			try
+			{
+				Form manager = null;
+				Assert.Equal(new[] { "Error occured [FaultCode=500 FaultString=Either there are no posts, or something went wrong." }, Answering("OK", () => manager = Logon("localhost - WP")));
+				Assert.Equal("1 - blogSmart", Tree(manager).Nodes.Cast<TreeNode>().Single().Text);
+			}
+			finally
+			{
+				foreach (string entry in entries)
+				{
+					BlogData BD = new BlogData();
+					BD.title = entry.Substring(entry.IndexOf(" : ") + 3);
+					new BloggerAPI { Url = frmMain.bsConfig.strURL }.EditPost(entry.Split(' ')[0], "admin", "PASSWORD", BD, true);
+				}
 			}
 		}
 
@@ -186,6 +233,21 @@ namespace BlogSmart.Tests
 			Assert.DoesNotContain(entry, Posts());
 		}
 
+		// A fault while writing or deleting is shown; the post form stays open with its text and the entry stays.
+		[Fact]
+		public void AFaultWhileWritingOrDeletingIsShownAndLosesNothing()
+		{
+			Form manager = Selecting("1 : Hello world!");
+			frmMain.bsConfig.strPassword = "wrong";
+			Assert.Equal(new[] { Fault403 }, Answering("OK", () => manager.Menu.MenuItems[0].PerformClick()));
+			Form detail = Application.OpenForms.OfType<frmBlogDetail>().Last();
+			detail.Controls.OfType<TextBox>().Single(t => !t.Multiline).Text = "Kept";
+			Assert.Equal(new[] { Fault403 }, Answering("OK", () => detail.Menu.MenuItems[0].PerformClick()));
+			Assert.False(detail.IsDisposed);
+			Assert.Equal(new[] { "1 : Hello world!", Fault403 }, Answering("Yes", () => manager.Menu.MenuItems[1].MenuItems[0].PerformClick()));
+			Assert.Contains("1 : Hello world!", Tree(manager).Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
+		}
+
 		[Fact]
 		public void DeletePostWithNothingSelectedDoesNothing()
 		{
@@ -200,7 +262,11 @@ namespace BlogSmart.Tests
 		public void GetUserInfoReachesTheServer()
 		{
 			frmMain main = new frmMain();
-			main.blogger_getUserInfo(ConfigurationManager.AppSettings["localhost - WP"], "admin", "PASSWORD");
+			// Each call releases its connection; the third would wait for one otherwise.
+			for (int i = 0; i < 3; i++)
+			{
+				main.blogger_getUserInfo(ConfigurationManager.AppSettings["localhost - WP"], "admin", "PASSWORD");
+			}
 			Assert.Throws<WebException>(() => main.blogger_getUserInfo("http://localhost:1/xmlrpc.php", "admin", "PASSWORD"));
 		}
 	}
