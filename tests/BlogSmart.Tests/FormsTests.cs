@@ -159,6 +159,7 @@ namespace BlogSmart.Tests
 		[Fact]
 		public void LogonWithAWrongPasswordShowsTheFault()
 		{
+			string setting = ConfigurationManager.AppSettings["telnodor - WP password"];
 			SetSetting("telnodor - WP password", "wrong");
 			try
 			{
@@ -169,7 +170,7 @@ namespace BlogSmart.Tests
 			}
 			finally
 			{
-				SetSetting("telnodor - WP password", "PASSWORD");
+				SetSetting("telnodor - WP password", setting);
 			}
 		}
 
