@@ -151,7 +151,7 @@ namespace BlogSmart
 				bsConfig.strURL = "http://192.168.0.100:8080/wordpress/xmlrpc.php";
 			}
 			// The account's address from App.config, where it holds one.
-			string strSetting = System.Configuration.ConfigurationManager.AppSettings[cboBlogAccounts.Text];
+			string strSetting = ConfigurationManager.AppSettings[cboBlogAccounts.Text];
 			if (strSetting != null)
 			{
 				bsConfig.strURL = strSetting;
